@@ -634,14 +634,14 @@ namespace DorvoDor
 
 			while ( delNode != null )
 			{
-				// Each pass deletes at most one group per search. Passes repeat while the search
-				// for the InfragisticsCodeGroupName prefix still finds a group.
+				// Each pass deletes at most one group per search. Passes repeat while either
+				// search still finds a group.
 				if ( bRemoveAllPrirorioNodes )
 					delNode = findNode (inNode, @"CodeGroup", @"Name", PrirorioCodeGroupName, true, true, true);
 				else
 					delNode = findNode (inNode, @"CodeGroup", @"Name", PrirorioCodeGroupName + @"Strong_Name", true, true, true);
 
-				delNode = findNode (inNode, @"CodeGroup", @"Name", InfragisticsCodeGroupName, true, true, true);
+				delNode = findNode (inNode, @"CodeGroup", @"Name", InfragisticsCodeGroupName, true, true, true) ?? delNode;
 			}
 			return true;
 	
