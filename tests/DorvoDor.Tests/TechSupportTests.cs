@@ -62,7 +62,7 @@ namespace DorvoDor.Tests
 		[Fact]
 		public void Apply_WritesWhatTheFormShows()
 		{
-			string framework = Host.NewWindir();
+			Host.NewWindir();
 			string windir = Environment.GetEnvironmentVariable("windir");
 			SetIE(0, "");
 			using (dlgTechSupport dlg = Host.Open())
