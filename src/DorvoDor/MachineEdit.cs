@@ -31,6 +31,10 @@ namespace DorvoDor
 
 			PolicyEdit pe = new PolicyEdit();
 			string [] versionDir = pe.GetVersionDirs();
+			if (versionDir == null) {
+				errMsg = pe.getError();
+				return false;
+			}
 			// One document is reused for every version. Each Load replaces its content, so nodes
 			// found in an earlier file are not valid after the next Load.
 			XmlDocument  txtDoc = new XmlDocument();
@@ -45,7 +49,8 @@ namespace DorvoDor
 				
 				try {
 					// Only DirectoryNotFoundException is caught, so a version without a Config
-					// folder is skipped. Other I/O or XML parse errors propagate to the caller.
+					// folder is skipped. Other I/O or XML parse errors propagate to the caller, after
+					// the finally below has closed the reader.
 					txtDoc.Load(txtReader);
 					// The reader is closed before the writer opens the same path. The file would
 					// still be held open otherwise.
@@ -66,7 +71,7 @@ namespace DorvoDor
 					if (node != null) {
 						diagNode.RemoveChild(node);	// need to remove element as the last child of system.diagosctics element
 
-						XmlTextWriter txtWriter = new XmlTextWriter(fname, System.Text.Encoding.ASCII);
+						XmlTextWriter txtWriter = new XmlTextWriter(fname, System.Text.Encoding.UTF8);
 						txtWriter.Formatting = Formatting.Indented;
 						txtWriter.Indentation = 3;
 						// The whole document is written out in one piece with its current markup,
@@ -76,6 +81,8 @@ namespace DorvoDor
 					}
 				} catch (System.IO.DirectoryNotFoundException e) {
 				// ignore this error and continue
+				} finally {
+					txtReader.Close();
 				}
 			}
 			// True is returned even when no directory existed or no assert element was found.
@@ -91,6 +98,10 @@ namespace DorvoDor
 
 			PolicyEdit pe = new PolicyEdit();
 			string [] versionDir = pe.GetVersionDirs();
+			if (versionDir == null) {
+				errMsg = pe.getError();
+				return null;
+			}
 			XmlDocument  txtDoc = new XmlDocument();
 			
 			for (int i = 0; i < versionDir.Length; i++) {
@@ -109,16 +120,18 @@ namespace DorvoDor
 					}
 					
 					// An empty attribValue makes findNode return the first assert element found,
-					// even if it lacks attribName.
+					// even if it lacks attribName; then null is returned.
 					XmlNode node = findNode(txtDoc.GetElementsByTagName("system.diagnostics").Item(0), "assert", attribName, "", true);
 
 					if (node != null) {
 						// The first version whose file contains the element answers the call.
 						// Later versions are not consulted.
-						return node.Attributes.GetNamedItem(attribName).Value.ToString();
+						return node.Attributes.GetNamedItem(attribName)?.Value;
 					}
 				} catch (System.IO.DirectoryNotFoundException e) {
 				// ignore this error and continue
+				} finally {
+					txtReader.Close();
 				}
 			}
 			return null;
@@ -133,6 +146,10 @@ namespace DorvoDor
 
 			PolicyEdit pe = new PolicyEdit();
 			string [] versionDir = pe.GetVersionDirs();			
+			if (versionDir == null) {
+				errMsg = pe.getError();
+				return false;
+			}
 			XmlDocument  txtDoc = new XmlDocument();
 
 			// This node is created once and owned by txtDoc. It can still be appended after each
@@ -174,17 +191,13 @@ namespace DorvoDor
 						parentNode.AppendChild(assertNode);
 					}
 					else {
-						// The existing element is updated in place. Both attributes must already
-						// exist on it, because GetNamedItem returns null for a missing one.
-						XmlNode attrNode;
-						attrNode = node.Attributes.GetNamedItem("assertuienabled");
-						attrNode.Value = strAssertUIEnabled;
-						attrNode = node.Attributes.GetNamedItem("logfilename");
-						attrNode.Value = strLogFilename;
+						// The existing element is updated in place; a missing attribute is added.
+						((XmlElement) node).SetAttribute("assertuienabled", strAssertUIEnabled);
+						((XmlElement) node).SetAttribute("logfilename", strLogFilename);
 					}
 
 					// The file is rewritten on every pass, even when nothing changed.
-					XmlTextWriter txtWriter = new XmlTextWriter(fname, System.Text.Encoding.ASCII);
+					XmlTextWriter txtWriter = new XmlTextWriter(fname, System.Text.Encoding.UTF8);
 					txtWriter.Formatting = Formatting.Indented;
 					txtWriter.Indentation = 3;
 					txtWriter.WriteRaw(txtDoc.InnerXml);
@@ -192,6 +205,8 @@ namespace DorvoDor
 					
 				} catch (System.IO.DirectoryNotFoundException e) {
 				// ignore this error and continue
+				} finally {
+					txtReader.Close();
 				}
 			}
 			return true;
@@ -207,6 +222,10 @@ namespace DorvoDor
 
 			PolicyEdit pe = new PolicyEdit();
 			string [] versionDir = pe.GetVersionDirs();
+			if (versionDir == null) {
+				errMsg = pe.getError();
+				return false;
+			}
 			XmlDocument  txtDoc = new XmlDocument();
 
 			for (int i = 0; i < versionDir.Length; i++) {
@@ -224,21 +243,18 @@ namespace DorvoDor
 						return false;
 					}
 					
-					// This only confirms that a switches element exists. The add lookup below
-					// searches from diagNode, not from inside switches.
+					// The add lookup below searches inside this switches element only.
 					XmlNode parentNode = findNode(diagNode, "switches", "", "", true);
 					if (parentNode == null) {
 						errMsg = "Unable to locate switches element.";
 						return false;
 					}
 					
-					XmlNode node = findNode(diagNode, "add", "name", strSwitchName, true);
+					XmlNode node = findNode(parentNode.FirstChild, "add", "name", strSwitchName, true);
 					if (node != null) {
-						// RemoveChild requires that the matched node is a direct child of
-						// parentNode.
 						parentNode.RemoveChild(node);	// need to remove element as the last child of switches element
 
-						XmlTextWriter txtWriter = new XmlTextWriter(fname, System.Text.Encoding.ASCII);
+						XmlTextWriter txtWriter = new XmlTextWriter(fname, System.Text.Encoding.UTF8);
 						txtWriter.Formatting = Formatting.Indented;
 						txtWriter.Indentation = 3;
 						txtWriter.WriteRaw(txtDoc.InnerXml);
@@ -246,6 +262,8 @@ namespace DorvoDor
 					}
 				} catch (System.IO.DirectoryNotFoundException e) {
 				// ignore this error and continue
+				} finally {
+					txtReader.Close();
 				}
 			}
 			return true;
@@ -260,6 +278,10 @@ namespace DorvoDor
 
 			PolicyEdit pe = new PolicyEdit();
 			string [] versionDir = pe.GetVersionDirs();
+			if (versionDir == null) {
+				errMsg = pe.getError();
+				return null;
+			}
 			XmlDocument  txtDoc = new XmlDocument();
 			
 			for (int i = 0; i < versionDir.Length; i++) {
@@ -283,14 +305,17 @@ namespace DorvoDor
 						return null;
 					}
 					
-					// Switches are matched by the exact value of their name attribute.
-					XmlNode node = findNode(diagNode, "add", "name", strSwitchName, true);
+					// Switches are matched by the exact value of their name attribute, inside
+					// the switches element only.
+					XmlNode node = findNode(switchesNode.FirstChild, "add", "name", strSwitchName, true);
 
 					if (node != null) {
 						return node.Attributes.GetNamedItem("value").Value;
 					}
 				} catch (System.IO.DirectoryNotFoundException e) {
 				// ignore this error and continue
+				} finally {
+					txtReader.Close();
 				}
 			}
 			return null;
@@ -305,10 +330,14 @@ namespace DorvoDor
 
 			PolicyEdit pe = new PolicyEdit();
 			string [] versionDir = pe.GetVersionDirs();			
+			if (versionDir == null) {
+				errMsg = pe.getError();
+				return false;
+			}
 			XmlDocument  txtDoc = new XmlDocument();
 
-			// The same add node is appended for each version file. Any existing switch with the
-			// same name is not removed, so repeated calls add duplicates.
+			// The same add node is appended for each version file, after any existing switch with
+			// the same name is removed.
 			XmlNode addNode = txtDoc.CreateNode(XmlNodeType.Element, "add", "");
 			XmlAttribute nameAttr = txtDoc.CreateAttribute("name");
 			nameAttr.Value = strSwitchName;
@@ -330,9 +359,12 @@ namespace DorvoDor
 					XmlNode node = findNode(txtDoc.GetElementsByTagName("system.diagnostics").Item(0), "switches", "", "", true);
 
 					if (node != null) {
+						XmlNode oldNode = findNode(node.FirstChild, "add", "name", strSwitchName, true);
+						if (oldNode != null)
+							node.RemoveChild(oldNode);
 						node.AppendChild(addNode);
 
-						XmlTextWriter txtWriter = new XmlTextWriter(fname, System.Text.Encoding.ASCII);
+						XmlTextWriter txtWriter = new XmlTextWriter(fname, System.Text.Encoding.UTF8);
 						txtWriter.Formatting = Formatting.Indented;
 						txtWriter.Indentation = 3;
 						txtWriter.WriteRaw(txtDoc.InnerXml);
@@ -343,6 +375,8 @@ namespace DorvoDor
 					}
 				} catch (System.IO.DirectoryNotFoundException e) {
 				// ignore this error and continue
+				} finally {
+					txtReader.Close();
 				}
 			}
 			return true;
@@ -357,6 +391,10 @@ namespace DorvoDor
 
 			PolicyEdit pe = new PolicyEdit();
 			string [] versionDir = pe.GetVersionDirs();
+			if (versionDir == null) {
+				errMsg = pe.getError();
+				return false;
+			}
 			XmlDocument  txtDoc = new XmlDocument();
 
 			for (int i = 0; i < versionDir.Length; i++) {
@@ -372,16 +410,16 @@ namespace DorvoDor
 					// Only the first appSettings element in the document is used.
 					XmlNode appSettingsNode = txtDoc.GetElementsByTagName("appSettings").Item(0);
 					if (appSettingsNode == null) {
-						// Returning here ends the loop, so later version files are not cleared.
-						return true;
+						// Nothing to clear here; later version files are still cleared.
+						continue;
 					}
 
-					XmlNode valueNode = findNode(appSettingsNode, "add", "key", strSettingName, true);
+					XmlNode valueNode = findNode(appSettingsNode.FirstChild, "add", "key", strSettingName, true);
 
 					if (valueNode != null) {
 						appSettingsNode.RemoveChild(valueNode);	// need to remove element as the last child of appSettings element
 
-						XmlTextWriter txtWriter = new XmlTextWriter(fname, System.Text.Encoding.ASCII);
+						XmlTextWriter txtWriter = new XmlTextWriter(fname, System.Text.Encoding.UTF8);
 						txtWriter.Formatting = Formatting.Indented;
 						txtWriter.Indentation = 3;
 						txtWriter.WriteRaw(txtDoc.InnerXml);
@@ -389,6 +427,8 @@ namespace DorvoDor
 					}
 				} catch (System.IO.DirectoryNotFoundException e) {
 				// ignore this error and continue
+				} finally {
+					txtReader.Close();
 				}
 			}
 			return true;
@@ -403,6 +443,10 @@ namespace DorvoDor
 
 			PolicyEdit pe = new PolicyEdit();
 			string [] versionDir = pe.GetVersionDirs();
+			if (versionDir == null) {
+				errMsg = pe.getError();
+				return null;
+			}
 			XmlDocument  txtDoc = new XmlDocument();
 			
 			for (int i = 0; i < versionDir.Length; i++) {
@@ -416,18 +460,20 @@ namespace DorvoDor
 
 					XmlNode appSettingsNode = txtDoc.GetElementsByTagName("appSettings").Item(0);
 					if (appSettingsNode == null) {
-						// A file without appSettings ends the search with null, even if a later
-						// version's file has the key.
-						return null;
+						// A file without appSettings is passed over; a later version's file may
+						// have the key.
+						continue;
 					}
 
-					XmlNode valueNode = findNode(appSettingsNode, "add", "key", strSettingName, true);
+					XmlNode valueNode = findNode(appSettingsNode.FirstChild, "add", "key", strSettingName, true);
 
 					if (valueNode != null) {
 						return valueNode.Attributes.GetNamedItem("value").Value;
 					}
 				} catch (System.IO.DirectoryNotFoundException e) {
 				// ignore this error and continue
+				} finally {
+					txtReader.Close();
 				}
 			}
 			return null;
@@ -442,6 +488,10 @@ namespace DorvoDor
 
 			PolicyEdit pe = new PolicyEdit();
 			string [] versionDir = pe.GetVersionDirs();			
+			if (versionDir == null) {
+				errMsg = pe.getError();
+				return false;
+			}
 			XmlDocument  txtDoc = new XmlDocument();
 
 			XmlNode valueNode = txtDoc.CreateNode(XmlNodeType.Element, "add", "");
@@ -476,7 +526,7 @@ namespace DorvoDor
 					else {
 						// remove the node first as it has to be at the end
 
-						XmlNode node = findNode(appSettingsNode, "add", "key", strSettingName, true);
+						XmlNode node = findNode(appSettingsNode.FirstChild, "add", "key", strSettingName, true);
 						if (node != null) {
 							appSettingsNode.RemoveChild(node);
 						}
@@ -485,7 +535,7 @@ namespace DorvoDor
 					// In a newly created appSettings element this is its only child.
 					appSettingsNode.AppendChild(valueNode);
 
-					XmlTextWriter txtWriter = new XmlTextWriter(fname, System.Text.Encoding.ASCII);
+					XmlTextWriter txtWriter = new XmlTextWriter(fname, System.Text.Encoding.UTF8);
 					txtWriter.Formatting = Formatting.Indented;
 					txtWriter.Indentation = 3;
 					txtWriter.WriteRaw(txtDoc.InnerXml);		
@@ -493,6 +543,8 @@ namespace DorvoDor
 					txtWriter.Close();   // very IMPORTANT to correctly display the XML file
 				} catch (System.IO.DirectoryNotFoundException e) {
 				// ignore this error and continue
+				} finally {
+					txtReader.Close();
 				}
 			}
 			return true;

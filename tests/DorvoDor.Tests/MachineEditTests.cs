@@ -59,5 +59,24 @@ namespace DorvoDor.Tests
 			Assert.False(me.clearSwitchEntries("Level"));
 			Assert.Equal("Unable to locate switches element.", me.errMsg);
 		}
+
+		[Fact]
+		public void ExistingEntries_AreRewrittenInPlaceWithTheirText()
+		{
+			string file = Path.Combine(Host.NewWindir(), "Config", "machine.config");
+			File.WriteAllText(file, "<configuration><system.diagnostics><assert logfilename=\"old.log\"/><switches><add name=\"Level\" value=\"1\"/></switches></system.diagnostics></configuration>");
+			var me = new MachineEdit();
+
+			Assert.Null(me.readAssertEntries("assertuienabled"));
+			Assert.True(me.writeAssertEntries("true", "caf\u00e9.log"));
+			Assert.Equal("true", me.readAssertEntries("assertuienabled"));
+			Assert.Equal("caf\u00e9.log", me.readAssertEntries("logfilename"));
+
+			Assert.True(me.writeSwitchEntries("Level", "4"));
+			Assert.Equal("4", me.readSwitchEntries("Level"));
+			var doc = new XmlDocument();
+			doc.Load(file);
+			Assert.Equal(1, doc.SelectNodes("//switches/add[@name='Level']").Count);
+		}
 	}
 }
