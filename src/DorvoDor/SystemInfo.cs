@@ -32,7 +32,7 @@ namespace DorvoDor
 							break;
 
 						case 10:
-							if (os.Version.Revision.ToString() == "2222A")
+							if (os.Version.Build == 2222)
 								OSName = "Windows 98SE";
 							else
 								OSName = "Windows 98";
@@ -61,6 +61,10 @@ namespace DorvoDor
 							else
 								OSName = "Windows XP";
 							break;
+
+						default:
+							OSName = os.VersionString;
+							break;
 					}
 					break;
 				default:
@@ -74,7 +78,7 @@ namespace DorvoDor
 		/// <summary>
 		/// Returns every "v*" folder under %windir%\Microsoft.NET\Framework, such as
 		/// ...\Framework\v4.0.30319. Framework64 is not searched. Returns null with errMsg set when
-		/// windir is empty or access is denied.
+		/// windir is unset or empty, the folder is missing, or access is denied.
 		/// </summary>
 		public string[] GetFrameworkDirectories()
 		{
@@ -86,7 +90,7 @@ namespace DorvoDor
 			{
 				// First find the DotNet path
 				dotnetPath = System.Environment.GetEnvironmentVariable("windir");
-				if (dotnetPath.Length < 1)
+				if (String.IsNullOrEmpty(dotnetPath))
 				{
 					errMsg = "Unable to determine Windows System directory.";
 					return (dirs);
@@ -103,6 +107,16 @@ namespace DorvoDor
 			catch (System.Security.SecurityException)
 			{
 				errMsg = "Insufficient permissions to fully access system variables.";
+				return (dirs);
+			}
+			catch (DirectoryNotFoundException e)
+			{
+				errMsg = e.Message;
+				return (dirs);
+			}
+			catch (UnauthorizedAccessException e)
+			{
+				errMsg = e.Message;
 				return (dirs);
 			}
 

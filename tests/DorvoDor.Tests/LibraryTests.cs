@@ -15,6 +15,11 @@ namespace DorvoDor.Tests
 			Assert.Equal(Environment.OSVersion.Version.ToString(), SystemInfo.GetOSName());
 			string[] dirs = new SystemInfo().GetFrameworkDirectories();
 			Assert.Equal("v4.0.30319", Path.GetFileName(Assert.Single(dirs)));
+
+			Environment.SetEnvironmentVariable("windir", null);
+			var info = new SystemInfo();
+			Assert.Null(info.GetFrameworkDirectories());
+			Assert.Equal("Unable to determine Windows System directory.", info.errMsg);
 		}
 
 		[Fact]
