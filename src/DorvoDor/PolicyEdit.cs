@@ -161,7 +161,6 @@ namespace DorvoDor
 		/// <returns>specified level of PolicyLevel in the .NET poliy, null if not found</returns>
 		private PolicyLevel getPolicyLevel (string level)
 		{
-			currentPolicyError = "";
 			PolicyLevel plevel = null;
 
 			try
@@ -176,6 +175,7 @@ namespace DorvoDor
 					if (current.Label.ToLower().Equals(level.ToLower()))
 					{
 						plevel = current;
+						currentPolicyError = "";
 						break;
 					}
 				}
@@ -230,14 +230,18 @@ namespace DorvoDor
 		{
 			bool rc = true;
 			string sCfg = "";
+			string[] versionDirs = GetVersionDirs();
 
-			foreach (string s1 in GetVersionDirs())
+			if (versionDirs == null)
+				return false;
+
+			foreach (string s1 in versionDirs)
 			{
 				// For example, ...\Framework\v4.0.30319 becomes ...\Framework\v4.0.30319\Config,
 				// the folder holding security.config.
 				sCfg = s1 + @"\Config";
 
-				if (DOMPolicyChangeItem(sCfg, bRemovePolicy))
+				if (!DOMPolicyChangeItem(sCfg, bRemovePolicy))
 					rc = false;
 			}
 
@@ -251,11 +255,15 @@ namespace DorvoDor
 		public bool checkPolicy()
 		{
 			// True only when every framework's file already holds all the groups. A single missing
-			// group or an unreadable file makes it false.
+			// group, an unreadable file or an unusable windir makes it false.
 			bool bNoChange = true;
 			string sCfg = "";
+			string[] versionDirs = GetVersionDirs();
 
-			foreach (string s1 in GetVersionDirs())
+			if (versionDirs == null)
+				return false;
+
+			foreach (string s1 in versionDirs)
 			{
 				sCfg = s1 + @"\Config";
 
@@ -328,6 +336,10 @@ namespace DorvoDor
 				errMsg += e.Message + "\n";
 				return false;
 			}
+			finally
+			{
+				p.Dispose();
+			}
 			return true;
 		}
 
@@ -347,8 +359,14 @@ namespace DorvoDor
 				// A null resolver stops the reader from fetching a DTD or external entities while
 				// loading.
 				reader.XmlResolver = null;
-				DOM.Load(reader);
-				reader.Close();
+				try
+				{
+					DOM.Load(reader);
+				}
+				finally
+				{
+					reader.Close();
+				}
 
 				// All_Code is searched among the first CodeGroup element and its following
 				// siblings only, not deeper.
@@ -412,8 +430,14 @@ namespace DorvoDor
 
 				XmlTextReader reader = new XmlTextReader (Path);
 				reader.XmlResolver = null;
-				DOM.Load(reader);
-				reader.Close();
+				try
+				{
+					DOM.Load(reader);
+				}
+				finally
+				{
+					reader.Close();
+				}
 
 				XmlNode codeGroupNode;
 
@@ -507,16 +531,18 @@ namespace DorvoDor
 					}
 
 					sCompName = PrirorioCodeGroupName + "Strong_Name";
+					findNode(codeGroupNode.ChildNodes.Item(0), "CodeGroup", "Name", sCompName, true);
 					addPrirorioCodeGroup(DOM, codeGroupNode, sCompName, PrirorioCodeGroupDescription, PrirorioPublicKey);
 
 					// MR#12250 - Infragistics Developer Support
 					sCompName = InfragisticsCodeGroupName + "Strong_Name";
+					findNode(codeGroupNode.ChildNodes.Item(0), "CodeGroup", "Name", sCompName, true);
 					addPrirorioCodeGroup(DOM, codeGroupNode, sCompName, InfragisticsCodeGroupDescription, InfragisticsPublicKey);
 				}
 
 				// WriteRaw copies InnerXml unchanged, so the indentation settings do not reformat
-				// it. Characters outside ASCII cannot be kept by this encoding.
-				XmlTextWriter textWriter = new XmlTextWriter(Path, System.Text.Encoding.ASCII );
+				// it. UTF-8 keeps characters outside ASCII.
+				XmlTextWriter textWriter = new XmlTextWriter(Path, System.Text.Encoding.UTF8 );
 				textWriter.Formatting = Formatting.Indented;
 				textWriter.Indentation = 3;
 				textWriter.WriteRaw( DOM.InnerXml );
@@ -532,8 +558,9 @@ namespace DorvoDor
 				sCfg = sCfg.Substring(1, sCfg.Length - 8);
 
 				// This is a string comparison: "2.0.50727" and "4.0.30319" pass, while "1.1.4322"
-				// does not and only gets the I/O error logged.
-				if (sCfg.CompareTo("2.0.0") >= 0)
+				// does not and only gets the I/O error logged. caspol only adds groups here, so a
+				// removal gets the I/O error logged too.
+				if (!bRemovePolicy && sCfg.CompareTo("2.0.0") >= 0)
 				{
 					// The version folder itself is passed, since caspol.exe lives there.
 					return AddCasPolEntries( strFrameworkPath.Substring(0, strFrameworkPath.Length  - 7) );

@@ -103,7 +103,7 @@ namespace DorvoDor.Tests
 		}
 
 		[Fact]
-		public void Create_WhenSecurityConfigCannotBeOpened_RunsCaspolOncePerGroup()
+		public void WhenSecurityConfigCannotBeOpened_CreateRunsCaspolOncePerGroupAndRemoveRunsNone()
 		{
 			string framework = Host.NewWindir();
 			File.Delete(Path.Combine(framework, "Config", "security.config"));
@@ -113,6 +113,11 @@ namespace DorvoDor.Tests
 			Assert.StartsWith("-quiet -m -ag 1 -strong -hex PUBLIC_KEY_HEX_PLACEHOLDER -noname -noversion FullTrust -name PRIRORIO_DS_Strong_Name -description ", runs[0]);
 			Assert.Contains("-name INFRAGISTICS_Strong_Name ", runs[1]);
 			Assert.StartsWith("-quiet -m -ag 1 -site ABC FullTrust -name PRIRORIO_DS_ABC -description ", runs[2]);
+
+			PolicyEdit pe = Policy();
+			Assert.True(pe.removePolicy());
+			Assert.Equal(runs, File.ReadAllLines(Path.Combine(framework, "caspol.log")));
+			Assert.StartsWith("Error modifying IO ", pe.getError());
 		}
 
 		[Fact]
