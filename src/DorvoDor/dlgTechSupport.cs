@@ -521,6 +521,7 @@ namespace DorvoDor
 					m_key.SetValue("DebugIEHost", (int)uTraceLevel);
 					txtIELogFile.Text = Environment.ExpandEnvironmentVariables(txtIELogFile.Text);
 					m_key.SetValue("IEHostLogFile", txtIELogFile.Text);
+					m_key.Close();
 				}
 			}
 			else 
@@ -531,6 +532,7 @@ namespace DorvoDor
 				m_key.SetValue("DebugIEHost", (int)uTraceLevel);
 				txtIELogFile.Text = Environment.ExpandEnvironmentVariables(txtIELogFile.Text);
 				m_key.SetValue("IEHostLogFile", txtIELogFile.Text);
+				m_key.Close();
 			}
 
 			//Debug Asserts
@@ -561,7 +563,9 @@ namespace DorvoDor
 					chkIELogging.Checked = true;
 					EnableIETrace(true);
 				}
-				txtIELogFile.Text = m_key.GetValue("IEHostLogFile").ToString();
+				object logFile = m_key.GetValue("IEHostLogFile");
+				m_key.Close();
+				txtIELogFile.Text = logFile.ToString();
 			}
 			catch(Exception) 
 			{
@@ -671,7 +675,7 @@ namespace DorvoDor
 				dlg.Change_OKBtn_Text("OK");
 				if(dlg.ShowDialog() == DialogResult.OK) 
 				{
-					dmsaddr = "http://" + dlg.GetDMS() + "/assemblies";
+					dmsaddr = "https://" + dlg.GetDMS() + "/assemblies";
 				}
 				else 
 				{
@@ -711,15 +715,21 @@ namespace DorvoDor
 				btnAddRemoveCancel.Visible = true;
 				btmAddRemove.Visible = false;
 
-				while((bytesread = msistream.Read(buffer,0,buffer.Length)) > 0) 
+				try
 				{
-					Application.DoEvents();
-					fstream.Write(buffer, 0, bytesread);
-					if(bAddRemoveCancel) 
-						break;
+					while((bytesread = msistream.Read(buffer,0,buffer.Length)) > 0) 
+					{
+						Application.DoEvents();
+						fstream.Write(buffer, 0, bytesread);
+						if(bAddRemoveCancel) 
+							break;
+					}
 				}
-				msistream.Close();
-				fstream.Close();
+				finally
+				{
+					msistream.Close();
+					fstream.Close();
+				}
 
 				//were we cancelled?
 				if(bAddRemoveCancel) 
@@ -754,6 +764,7 @@ namespace DorvoDor
 					if(bAddRemoveCancel) 
 					{
 						process.Kill();
+						process.Dispose();
 						btmAddRemove.Visible = true;
 						btnAddRemoveCancel.Visible = false;
 						lblStatus.Text = "Cancelled.";
@@ -761,6 +772,7 @@ namespace DorvoDor
 					}
 
 				}
+				process.Dispose();
 			}
 			//finished with install, reset cancel and add/remove buttons
 			btmAddRemove.Visible = true;
