@@ -17,7 +17,7 @@ namespace ServerEnumerator
         RESOURCETYPE_ANY = 0,
         RESOURCETYPE_DISK = 1,
         RESOURCETYPE_PRINT = 2,
-        RESOURCETYPE_RESERVED = 3,
+        RESOURCETYPE_RESERVED = 8,
     }
 
     public enum ResourceUsage : int

@@ -59,7 +59,7 @@ namespace DorvoDor.Tests
 			Assert.Equal("ServerEnumerator", typeof(ResourceScope).Assembly.GetName().Name);
 			Assert.Equal(0x13, (int) ResourceUsage.RESOURCEUSAGE_ALL);
 			Assert.Equal(5, (int) ResourceScope.RESOURCE_CONTEXT);
-			Assert.Equal(3, (int) ResourceType.RESOURCETYPE_RESERVED);
+			Assert.Equal(8, (int) ResourceType.RESOURCETYPE_RESERVED);
 			Assert.Equal(11, (int) ResourceDisplayType.RESOURCEDISPLAYTYPE_NDSCONTAINER);
 		}
 	}
