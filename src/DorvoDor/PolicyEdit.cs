@@ -18,11 +18,11 @@ namespace DorvoDor
 	/// </summary>
 	public class PolicyEdit
 	{
-		private static int MachinePolicyLevel = (int) 0;
+		private const int MachinePolicyLevel = 0;
 		private static string noMachinePolicyLevel = "No Machine Policy";
-		private static int UserPolicyLevel = (int) 1;
+		private const int UserPolicyLevel = 1;
 		private static string noUserPolicyLevel = "No User Policy";
-		private static int EnterprisePolicyLevel = (int) 2;
+		private const int EnterprisePolicyLevel = 2;
 		private static string noEnterprisePolicyLevel = "No Enterprise Policy";
 		private string currentPolicyError;
 		private PolicyLevel pLevel;
@@ -131,21 +131,20 @@ namespace DorvoDor
 		{
 			string level = "";
 
-			// 0 is machine, 1 user and 2 enterprise. Any other value leaves the label empty, so no
-			// level matches and null is returned.
+			// Any other value leaves the label empty, so no level matches and null is returned.
 			switch (plevel)
 			{
-				case 0:
+				case MachinePolicyLevel:
 					currentPolicyError = noMachinePolicyLevel;
 					level = "machine";
 					break;
 
-				case 1:
+				case UserPolicyLevel:
 					currentPolicyError = noUserPolicyLevel;
 					level = "user";
 					break;
 
-				case 2:
+				case EnterprisePolicyLevel:
 					currentPolicyError = noEnterprisePolicyLevel;
 					level = "enterprise";
 					break;
@@ -312,7 +311,7 @@ namespace DorvoDor
 							break;
 						default:
 							// DMS site code groups
-							string site = collDMS[Domain-2].ToString().ToUpper().Replace("\"", "").Replace("\\", "");
+							string site = collDMS[Domain-2].ToUpper().Replace("\"", "").Replace("\\", "");
 							args = @" -site """ + site + @""" ";
 							cgname = PrirorioCodeGroupName + site;
 							descr = "Code from PRIRORIO Dealer Services should be trusted and granted Full Permissions ";
@@ -392,7 +391,7 @@ namespace DorvoDor
 							break;
 						default:
 							// DMS site sites
-							codeName = PrirorioCodeGroupName + collDMS[jj-2].ToString().ToUpper();
+							codeName = PrirorioCodeGroupName + collDMS[jj-2].ToUpper();
 							break;
 					}
 					// Only direct children of All_Code are searched.
@@ -508,7 +507,7 @@ namespace DorvoDor
 								// "System.Security.Policy.StrongNameMembershipCondition, " (23 +
 								// 29 + 2 characters), keeping the assembly-qualified tail, so both
 								// classes name the same framework assembly.
-								descriptionAttibute.Value = "System.Security.Policy.SiteMembershipCondition, " + SnMCNode.Attributes.GetNamedItem("Description").Value.Substring(54).ToString();
+								descriptionAttibute.Value = "System.Security.Policy.SiteMembershipCondition, " + SnMCNode.Attributes.GetNamedItem("Description").Value.Substring(54);
 								
 								SMCNode.Attributes.Append(nameAttibute);
 								SMCNode.Attributes.Append(descriptionAttibute);
@@ -519,14 +518,14 @@ namespace DorvoDor
 
 						for (int i = 0; i < collDMS.Count; i++)
 						{
-							sCompName = PrirorioCodeGroupName.ToString() + collDMS[i].ToString().ToUpper();
+							sCompName = PrirorioCodeGroupName + collDMS[i].ToUpper();
 
 							// first check to see if this CodeGroup node already exist
-							XmlNode cgNode = findNode(codeGroupNode.ChildNodes.Item(0), "CodeGroup", "Name", sCompName, true );
+							findNode(codeGroupNode.ChildNodes.Item(0), "CodeGroup", "Name", sCompName, true );
 
 							// The group name is the prefix plus the upper-cased site. For example,
 							// site "abc" gives prefix + "ABC".
-							addPrirorioCodeGroup(DOM, codeGroupNode, sCompName, PrirorioCodeGroupDescription, "SiteMembershipCondition", "Site", collDMS[i].ToString().ToUpper());
+							addPrirorioCodeGroup(DOM, codeGroupNode, sCompName, PrirorioCodeGroupDescription, "SiteMembershipCondition", "Site", collDMS[i].ToUpper());
 						}
 					}
 
@@ -637,8 +636,7 @@ namespace DorvoDor
 						{
 							if (bDelete)
 							{
-								XmlNode pNode = inNode.ParentNode;
-								XmlNode delNode = pNode.RemoveChild (nNode);
+								inNode.ParentNode.RemoveChild (nNode);
 							}
 
 							return nNode;
