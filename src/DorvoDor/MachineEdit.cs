@@ -79,7 +79,7 @@ namespace DorvoDor
 						txtWriter.WriteRaw(txtDoc.InnerXml);
 						txtWriter.Close();   // very IMPORTANT to correctly display the XML file
 					}
-				} catch (System.IO.DirectoryNotFoundException e) {
+				} catch (System.IO.DirectoryNotFoundException) {
 				// ignore this error and continue
 				} finally {
 					txtReader.Close();
@@ -128,7 +128,7 @@ namespace DorvoDor
 						// Later versions are not consulted.
 						return node.Attributes.GetNamedItem(attribName)?.Value;
 					}
-				} catch (System.IO.DirectoryNotFoundException e) {
+				} catch (System.IO.DirectoryNotFoundException) {
 				// ignore this error and continue
 				} finally {
 					txtReader.Close();
@@ -203,7 +203,7 @@ namespace DorvoDor
 					txtWriter.WriteRaw(txtDoc.InnerXml);
 					txtWriter.Close();   // very IMPORTANT to correctly display the XML file
 					
-				} catch (System.IO.DirectoryNotFoundException e) {
+				} catch (System.IO.DirectoryNotFoundException) {
 				// ignore this error and continue
 				} finally {
 					txtReader.Close();
@@ -260,7 +260,7 @@ namespace DorvoDor
 						txtWriter.WriteRaw(txtDoc.InnerXml);
 						txtWriter.Close();   // very IMPORTANT to correctly display the XML file
 					}
-				} catch (System.IO.DirectoryNotFoundException e) {
+				} catch (System.IO.DirectoryNotFoundException) {
 				// ignore this error and continue
 				} finally {
 					txtReader.Close();
@@ -312,7 +312,7 @@ namespace DorvoDor
 					if (node != null) {
 						return node.Attributes.GetNamedItem("value").Value;
 					}
-				} catch (System.IO.DirectoryNotFoundException e) {
+				} catch (System.IO.DirectoryNotFoundException) {
 				// ignore this error and continue
 				} finally {
 					txtReader.Close();
@@ -373,7 +373,7 @@ namespace DorvoDor
 						errMsg = "Unable to find system.diagnostics/switches element.";
 						return false;
 					}
-				} catch (System.IO.DirectoryNotFoundException e) {
+				} catch (System.IO.DirectoryNotFoundException) {
 				// ignore this error and continue
 				} finally {
 					txtReader.Close();
@@ -425,7 +425,7 @@ namespace DorvoDor
 						txtWriter.WriteRaw(txtDoc.InnerXml);
 						txtWriter.Close();   // very IMPORTANT to correctly display the XML file
 					}
-				} catch (System.IO.DirectoryNotFoundException e) {
+				} catch (System.IO.DirectoryNotFoundException) {
 				// ignore this error and continue
 				} finally {
 					txtReader.Close();
@@ -470,7 +470,7 @@ namespace DorvoDor
 					if (valueNode != null) {
 						return valueNode.Attributes.GetNamedItem("value").Value;
 					}
-				} catch (System.IO.DirectoryNotFoundException e) {
+				} catch (System.IO.DirectoryNotFoundException) {
 				// ignore this error and continue
 				} finally {
 					txtReader.Close();
@@ -541,7 +541,7 @@ namespace DorvoDor
 					txtWriter.WriteRaw(txtDoc.InnerXml);		
 					
 					txtWriter.Close();   // very IMPORTANT to correctly display the XML file
-				} catch (System.IO.DirectoryNotFoundException e) {
+				} catch (System.IO.DirectoryNotFoundException) {
 				// ignore this error and continue
 				} finally {
 					txtReader.Close();
