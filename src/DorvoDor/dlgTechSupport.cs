@@ -517,8 +517,7 @@ namespace DorvoDor
 				else 
 				{
 					RegistryKey m_key = Registry.LocalMachine.CreateSubKey("Software\\Microsoft\\.NETFramework");
-					UInt32 uTraceLevel = Convert.ToUInt32(udIETraceLevel.Value);		
-					m_key.SetValue("DebugIEHost", (int)uTraceLevel);
+					m_key.SetValue("DebugIEHost", Convert.ToInt32(udIETraceLevel.Value));
 					txtIELogFile.Text = Environment.ExpandEnvironmentVariables(txtIELogFile.Text);
 					m_key.SetValue("IEHostLogFile", txtIELogFile.Text);
 					m_key.Close();
@@ -528,8 +527,7 @@ namespace DorvoDor
 			{
 				RegistryKey m_key = Registry.LocalMachine.CreateSubKey("Software\\Microsoft\\.NETFramework");
 				udIETraceLevel.Value = 0;	// set to net debug off always.
-				UInt32 uTraceLevel = Convert.ToUInt32(udIETraceLevel.Value);
-				m_key.SetValue("DebugIEHost", (int)uTraceLevel);
+				m_key.SetValue("DebugIEHost", Convert.ToInt32(udIETraceLevel.Value));
 				txtIELogFile.Text = Environment.ExpandEnvironmentVariables(txtIELogFile.Text);
 				m_key.SetValue("IEHostLogFile", txtIELogFile.Text);
 				m_key.Close();
@@ -542,7 +540,7 @@ namespace DorvoDor
 				if(txtAssertFile.Text.Length != 0)
 				{
 					txtAssertFile.Text = Environment.ExpandEnvironmentVariables(txtAssertFile.Text);
-					me.writeAssertEntries("true", txtAssertFile.Text.ToString());
+					me.writeAssertEntries("true", txtAssertFile.Text);
 				}
 				else 
 				{
